@@ -80,7 +80,7 @@ public class GameManager : MonoBehaviour
         for (int i = 0; i < 8; i++)
             {
             GameObject obs;
-            if (PlayerPrefs.GetInt(currentLevel) < obstacles.Length - 1)
+            if (PlayerPrefs.GetInt("currentLevel") < obstacles.Length - 1)
                 {
                 // Higher levels unlock more prefabs: level n draws from the first n + 1 entries.
                 obs = obstacles[Random.Range(0, PlayerPrefs.GetInt("currentLevel") + 1)];

@@ -22,6 +22,7 @@ public class Obsc : MonoBehaviour
             rb.useGravity = true;
             rb.isKinematic = false;
             rb.AddForce(Vector3.back * 10000);
+            StartCoroutine("waitfordestroy");
             } 
             
         }
